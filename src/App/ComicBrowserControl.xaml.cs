@@ -1,0 +1,669 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Windows.Controls;
+using System.Windows.Media.Imaging;
+using CBLibrary2;
+
+namespace App
+{
+    public sealed partial class ComicBrowserControl : UserControl, IBrowseView
+    {
+        private CBCollection collection = new CBCollection();
+
+        private List<QueryType> queryItems;
+
+        private List<QueryReport> reportItems;
+
+        private ComicsType currentComic = new ComicsType();
+
+        private IssuesType currentIssue = new IssuesType();
+
+        private TitlesType currentTitle = new TitlesType();
+
+        private PublisherType currentPublisher = new PublisherType();
+
+        private string viewMode = StringTable.ew(-1053021175);
+
+        private string rangeStart = string.Empty;
+
+        private string rangeEnd = string.Empty;
+
+        private string selectedTitle = string.Empty;
+
+        private string selectedVolume = string.Empty;
+
+        private string selectedIssue = string.Empty;
+
+        private System.Windows.Controls.DataGridRow selectedRow = new System.Windows.Controls.DataGridRow();
+
+        private bool isResetting;
+
+        public ComicBrowserControl()
+        {
+            InitializeComponent();
+        }
+
+        public ComicBrowserControl(CBCollection source, int selectedIndex = 0)
+        {
+            InitializeComponent();
+            collection = source;
+            LoadAllTable();
+            comicsGrid.ItemsSource = ((System.Collections.IEnumerable)queryItems);
+            // Index 2 is selected first, then the requested row. With fewer than three rows,
+            // SelectRow catches the failure and returns null, so construction still goes on.
+            SelectRow(comicsGrid, 2);
+            selectedRow = SelectRow(comicsGrid, selectedIndex);
+        }
+
+        public ComicBrowserControl(CBCollection source, string mode, int selectedIndex)
+        {
+            InitializeComponent();
+            collection = source;
+            viewMode = mode;
+            reportItems = ((IEnumerable<QueryReport>)collection.getalldata()).ToList();
+            comicsGrid.ItemsSource = ((System.Collections.IEnumerable)reportItems);
+            toggleLayoutButton.Content = StringTable.ew(-1053017466);
+            // Report mode binds reportItems, not queryItems. Filling, finding and deleting all
+            // work on queryItems, which stays null here.
+            SelectRow(comicsGrid, 2);
+            selectedRow = SelectRow(comicsGrid, selectedIndex);
+        }
+
+        public ComicBrowserControl(CBCollection source, string mode, string start, string end = "none", int selectedIndex = 0)
+        {
+            InitializeComponent();
+            collection = source;
+            viewMode = mode;
+            // An end of the special marker or an empty string means a single-value range, so end
+            // is set equal to start.
+            bool flag = end.Equals(StringTable.ew(-1053022597)) || end == string.Empty;
+            if (flag)
+            {
+                end = start;
+            }
+            else
+            {
+                // Otherwise the bounds are put in order with string.Compare, which is
+                // culture-sensitive. For example, start "M" and end "C" become "C".."M", so the
+                // loaders always get start <= end.
+                bool flag2 = string.Compare(start, end) > 0;
+                if (flag2)
+                {
+                    string swap = end;
+                    end = start;
+                    start = swap;
+                }
+            }
+            // Each mode string picks one loader. An unmatched mode leaves queryItems null, so the
+            // grid is bound to nothing.
+            bool flag3 = mode.Equals(StringTable.ew(-1053021073));
+            if (flag3)
+            {
+                LoadTitleTable(start, end);
+            }
+            else
+            {
+                bool flag4 = mode.Equals(StringTable.ew(-1053021085));
+                if (flag4)
+                {
+                    LoadPublisherTable(start, end);
+                }
+                else
+                {
+                    bool flag5 = mode.Equals(StringTable.ew(-1053022335));
+                    if (flag5)
+                    {
+                        LoadGenreTable(start, end);
+                    }
+                    else
+                    {
+                        bool flag6 = mode.Equals(StringTable.ew(-1053022135));
+                        if (flag6)
+                        {
+                            LoadCharacterTable(start, end);
+                        }
+                        else
+                        {
+                            bool flag7 = mode.Equals(StringTable.ew(-1053022588));
+                            if (flag7)
+                            {
+                                // The creator view filters on a single name and uses only start.
+                                LoadCreatorTable(start);
+                            }
+                            else
+                            {
+                                bool flag8 = mode.Equals(StringTable.ew(-1053021791));
+                                if (flag8)
+                                {
+                                    LoadWantTable();
+                                }
+                                else
+                                {
+                                    bool flag9 = mode.Equals(StringTable.ew(-1053022640));
+                                    if (flag9)
+                                    {
+                                        LoadSubscriptionTable();
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            comicsGrid.ItemsSource = ((System.Collections.IEnumerable)queryItems);
+            SelectRow(comicsGrid, 2);
+            selectedRow = SelectRow(comicsGrid, selectedIndex);
+            // The normalised bounds are stored only after loading, so they hold the swapped or
+            // defaulted values, not the raw arguments.
+            rangeStart = start;
+            rangeEnd = end;
+        }
+
+        public void BindGridItems()
+        {
+            System.Windows.Data.Binding binding = new System.Windows.Data.Binding();
+            binding.Mode = System.Windows.Data.BindingMode.TwoWay;
+            binding.Source = queryItems;
+            comicsGrid.SetBinding(System.Windows.Controls.ItemsControl.ItemsSourceProperty, binding);
+        }
+
+        public void LoadAllTable()
+        {
+            queryItems = collection.gettable().ToList<QueryType>();
+        }
+
+        public void LoadTitleTable(string start, string end)
+        {
+            queryItems = collection.gettitletable(start, end).ToList<QueryType>();
+        }
+
+        public void LoadPublisherTable(string start, string end)
+        {
+            queryItems = collection.getpublishertable(start, end).ToList<QueryType>();
+        }
+
+        public void LoadGenreTable(string start, string end)
+        {
+            queryItems = collection.getgenretable(start, end).ToList<QueryType>();
+        }
+
+        public void LoadCharacterTable(string start, string end)
+        {
+            queryItems = collection.getcharactertable(start, end).ToList<QueryType>();
+        }
+
+        public void LoadCreatorTable(string creator)
+        {
+            queryItems = collection.getcreatortable(creator).ToList<QueryType>();
+        }
+
+        public void LoadWantTable()
+        {
+            queryItems = collection.getwanttable().ToList<QueryType>();
+        }
+
+        public void LoadSubscriptionTable()
+        {
+            queryItems = collection.getsubtable().ToList<QueryType>();
+        }
+
+        private void ComicsGrid_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            try
+            {
+                QueryType Item = (QueryType)comicsGrid.SelectedItem;
+                // A grid row is mapped back to a comic by title, volume, issue and condition. The
+                // chain then walks comic, issue, title and publisher.
+                currentComic = collection.findcomic(collection.findcomicid(Item.Title, Item.Volume, Item.Issue, Item.Condition));
+                // Any failure here is swallowed, including a null SelectedItem while ItemsSource
+                // is being reset. In that case the details panel keeps showing the previous comic.
+                currentIssue = collection.findissue(currentComic.getissueid());
+                currentTitle = collection.findtitle(currentIssue.gettitleid());
+                currentPublisher = collection.findpublisher(currentTitle.getpublisherid());
+                ShowDetails();
+            }
+            catch
+            {
+            }
+        }
+
+        private void EditButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // An id of -1 means no comic has been loaded from a selection yet.
+            bool flag = currentComic.getid() != -1;
+            if (flag)
+            {
+                Navigation.Navigate(new ComicEntryForm(collection, StringTable.ew(-1053021175), currentComic.getid()));
+            }
+            else
+            {
+                ShowMessage(StringTable.ew(-1053017351));
+            }
+        }
+
+        private void DismissMessageButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            messagePanel.Visibility = System.Windows.Visibility.Hidden;
+        }
+
+        public byte[] ImageToBytes(System.Windows.Controls.Image image)
+        {
+            PngBitmapEncoder pngBitmapEncoder = new PngBitmapEncoder();
+            BitmapImage bitmapImage = image.Source as BitmapImage;
+            pngBitmapEncoder.Frames.Add(BitmapFrame.Create(bitmapImage));
+            MemoryStream memoryStream = new MemoryStream();
+            pngBitmapEncoder.Save(memoryStream);
+            return memoryStream.GetBuffer();
+        }
+
+        private string ImageToBase64(System.Drawing.Image image)
+        {
+            string result;
+            using (MemoryStream memoryStream = new MemoryStream())
+            {
+                image.Save(memoryStream, ImageFormat.Png);
+                result = Convert.ToBase64String(memoryStream.ToArray());
+            }
+            return result;
+        }
+
+        public System.Drawing.Image Base64ToImage(string base64)
+        {
+            System.Drawing.Image result;
+            using (MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64)))
+            {
+                result = System.Drawing.Image.FromStream(memoryStream);
+            }
+            return result;
+        }
+
+        private System.Drawing.Image ToDrawingImage(System.Windows.Controls.Image image)
+        {
+            // This goes PNG bytes to GDI+ bitmap, so the image is re-encoded once on each call.
+            return new Bitmap(new MemoryStream(ImageToBytes(image)));
+        }
+
+        private System.Windows.Controls.Image ToControlImage(System.Drawing.Image image)
+        {
+            // The control image takes its pixel size from the source bitmap. ShowDetails keeps
+            // only its Source, so Width, Height and Stretch have no effect there.
+            return new System.Windows.Controls.Image
+            {
+                Source = BitmapToSource(new Bitmap(image)),
+                Width = image.Width,
+                Height = image.Height,
+                Stretch = System.Windows.Media.Stretch.Fill
+            };
+        }
+
+        public static BitmapSource BitmapToSource(Bitmap bitmap)
+        {
+            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), System.IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+        }
+
+        private void ShowDetails()
+        {
+            writerLabel.Content = collection.findcreator(currentIssue.getwriterid()).getname();
+            artistLabel.Content = collection.findcreator(currentIssue.getartistid()).getname();
+            editorLabel.Content = collection.findcreator(currentIssue.geteditorid()).getname();
+            lettererLabel.Content = collection.findcreator(currentIssue.getlettererid()).getname();
+            coloristLabel.Content = collection.findcreator(currentIssue.getcoloristid()).getname();
+            genreLabel.Content = collection.findgenre(currentTitle.getgenreid()).getname();
+            villainLabel.Content = collection.findVillain(currentIssue.getVillainid()).getname();
+            characterLabel.Content = collection.findcharacter(currentTitle.getcharacterid()).getname();
+            storyTitleLabel.Content = currentIssue.getstorytitle();
+            storyDescriptionText.Text = currentIssue.getstorydescription();
+            coverPriceLabel.Content = currentIssue.getcoverprice();
+            paidLabel.Content = currentComic.getpaid();
+            valueLabel.Content = currentComic.getvalue();
+            yearBeganLabel.Content = currentTitle.getyearbegan();
+            yearEndedLabel.Content = currentTitle.getyearended();
+            comicDescriptionText.Text = currentComic.getdescription();
+            purchaseDateLabel.Content = currentComic.getpurchasedate();
+            locationLabel.Content = currentComic.getlocation();
+            mintLabel.Content = currentIssue.getmint();
+            nearMintLabel.Content = currentIssue.getnearmint();
+            veryFineLabel.Content = currentIssue.getveryfine();
+            fineLabel.Content = currentIssue.getfine();
+            veryGoodLabel.Content = currentIssue.getverygood();
+            goodLabel.Content = currentIssue.getgood();
+            fairLabel.Content = currentIssue.getfair();
+            poorLabel.Content = currentIssue.getpoor();
+            coverlessLabel.Content = currentIssue.getcoverless();
+            comicIdLabel.Content = currentComic.getid();
+            // The scan is stored as base64 text. An empty string means there is no cover.
+            bool flag = currentIssue.getscan() != string.Empty;
+            if (flag)
+            {
+                try
+                {
+                    coverImage.Source = ToControlImage(Base64ToImage(currentIssue.getscan())).Source;
+                }
+                catch
+                {
+                    ClearCover();
+                }
+            }
+            else
+            {
+                ClearCover();
+            }
+        }
+
+        private void ClearCover()
+        {
+            // A new Image has a null Source, so this clears the cover.
+            System.Windows.Controls.Image image = new System.Windows.Controls.Image();
+            coverImage.Source = image.Source;
+        }
+
+        private void AddButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            Navigation.Navigate(new ComicEntryForm(collection, StringTable.ew(-1053021175)));
+        }
+
+        private void DeleteButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // The index is read before the removal, because RemoveAt below relies on grid rows and
+            // queryItems sharing the same order.
+            int selectedIndex = comicsGrid.SelectedIndex;
+            bool flag = !collection.RemoveComic(currentComic.getid());
+            if (flag)
+            {
+                // If the collection refuses the removal, the message shows the comic id and the
+                // issue id, and the list is left unchanged.
+                ShowMessage(StringTable.ew(-1053017386) + currentComic.getid().ToString() + StringTable.ew(-1053021339) + currentIssue.getid());
+            }
+            else
+            {
+                queryItems.RemoveAt(selectedIndex);
+                // List<T> raises no change notifications, so ItemsSource is set to null and back
+                // to make the grid redraw.
+                comicsGrid.ItemsSource = null;
+                comicsGrid.ItemsSource = queryItems;
+            }
+        }
+
+        public static System.Windows.Controls.DataGridRow SelectRow(System.Windows.Controls.DataGrid grid, int index)
+        {
+            try
+            {
+                // ContainerFromIndex returns null for rows that virtualization has not created
+                // yet. Scrolling the item into view makes the grid generate the row.
+                System.Windows.Controls.DataGridRow dataGridRow = (System.Windows.Controls.DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
+                bool flag = dataGridRow == null;
+                if (flag)
+                {
+                    grid.ScrollIntoView(grid.Items[index]);
+                    dataGridRow = (System.Windows.Controls.DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
+                }
+                bool flag2 = dataGridRow != null;
+                if (flag2)
+                {
+                    dataGridRow.IsSelected = true;
+                }
+                // SelectedIndex is set even when no row container exists, so the selection still
+                // applies. The return value may then be null.
+                grid.SelectedIndex = index;
+                return dataGridRow;
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        private void ToolButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            Navigation.Navigate(new CollectionPanel(collection));
+        }
+
+        private void ToggleLayoutButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // The button caption doubles as the layout state, so the two captions must stay
+            // distinct.
+            bool flag = toggleLayoutButton.Content.ToString() == StringTable.ew(-1053017538);
+            System.Windows.GridLength height; System.Windows.GridLength height2;
+            if (flag)
+            {
+                // This is the normal layout: 120 for the detail panel row and 160 for the grid
+                // row.
+                height = new System.Windows.GridLength(120.0);
+                height2 = new System.Windows.GridLength(160.0);
+                toggleLayoutButton.Content = StringTable.ew(-1053017466);
+            }
+            else
+            {
+                // This is the expanded layout: the detail panel row collapses to 0 and the grid
+                // row takes 280. The total stays at 280 in both layouts.
+                height = new System.Windows.GridLength(0.0);
+                height2 = new System.Windows.GridLength(280.0);
+                toggleLayoutButton.Content = StringTable.ew(-1053017538);
+            }
+            listRow.Height = height;
+            detailsRow.Height = height2;
+        }
+
+        private void ShowMessage(string message)
+        {
+            messageText.Text = message;
+            messagePanel.Visibility = System.Windows.Visibility.Visible;
+        }
+
+        private void FillTitles()
+        {
+            try
+            {
+                List<string> titles = new List<string>();
+                // Titles come from every loaded row. FillComboBox removes duplicates and sorts
+                // them.
+                for (int i = 0; i < queryItems.Count; i++)
+                {
+                    titles.Add(queryItems[i].Title);
+                }
+                FillComboBox(titles, ref titleBox, true);
+            }
+            catch
+            {
+            }
+        }
+
+        private void FillVolumes(string title)
+        {
+            try
+            {
+                List<string> list = new List<string>();
+                for (int i = 0; i < queryItems.Count; i++)
+                {
+                    bool flag = queryItems[i].Title == title;
+                    if (flag)
+                    {
+                        // Volumes are listed only for rows whose title matches exactly, including
+                        // case.
+                        list.Add(queryItems[i].Volume.ToString());
+                    }
+                }
+                FillComboBox(list, ref volumeBox, true);
+            }
+            catch
+            {
+            }
+        }
+
+        private void FillIssues(string title, string volume)
+        {
+            try
+            {
+                bool flag = !viewMode.Equals(StringTable.ew(-1053022640)) || viewMode.Equals(StringTable.ew(-1053021791));
+                if (flag)
+                {
+                    // The issue list comes from the collection, not from queryItems, and uses the
+                    // stored selectedTitle and selectedVolume rather than the parameters.
+                    FillComboBox(collection.getissues(selectedTitle, selectedVolume), ref issueBox, true);
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private int FindRowIndex(string title, string volume, string issue)
+        {
+            int result;
+            try
+            {
+                int num;
+                // Text that is not a number becomes -1 for volume or issue. It then matches only
+                // rows whose value is really -1.
+                bool flag = !int.TryParse(volume, out num);
+                if (flag)
+                {
+                    num = -1;
+                }
+                int num2;
+                bool flag2 = !int.TryParse(issue, out num2);
+                if (flag2)
+                {
+                    num2 = -1;
+                }
+                // Matching gets looser in three passes: title, volume and issue first, then title
+                // and volume, then title alone. The first hit in list order wins.
+                for (int i = 0; i < queryItems.Count; i++)
+                {
+                    // The row title is upper-cased before comparing, so only an upper-case search
+                    // title can match.
+                    bool flag3 = queryItems[i].Title.ToUpper().Equals(title) && queryItems[i].Volume == num && queryItems[i].Issue == num2;
+                    if (flag3)
+                    {
+                        return i;
+                    }
+                }
+                for (int i = 0; i < queryItems.Count; i++)
+                {
+                    bool flag4 = queryItems[i].Title.ToUpper().Equals(title) && queryItems[i].Volume == num;
+                    if (flag4)
+                    {
+                        return i;
+                    }
+                }
+                for (int i = 0; i < queryItems.Count; i++)
+                {
+                    bool flag5 = queryItems[i].Title.ToUpper().Equals(title);
+                    if (flag5)
+                    {
+                        return i;
+                    }
+                }
+            }
+            catch
+            {
+                result = 0;
+                return result;
+            }
+            // When nothing matches, or anything throws, row 0 is returned.
+            result = 0;
+            return result;
+        }
+
+        private void TitleBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            // The guard skips events raised while ResetButton_Click clears the boxes. It also
+            // skips events where the selection became null.
+            bool flag = !isResetting && titleBox.SelectedValue != null;
+            if (flag)
+            {
+                selectedTitle = titleBox.SelectedValue.ToString();
+                FillVolumes(selectedTitle);
+            }
+        }
+
+        private void VolumeBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            bool flag = !isResetting && volumeBox.SelectedValue != null;
+            if (flag)
+            {
+                selectedVolume = volumeBox.SelectedValue.ToString();
+                FillIssues(selectedTitle, selectedVolume);
+            }
+        }
+
+        private void SearchButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            filterPanel.Visibility = System.Windows.Visibility.Hidden;
+            int selectedIndex = FindRowIndex(selectedTitle, selectedVolume, selectedIssue);
+            selectedRow = SelectRow(comicsGrid, selectedIndex);
+        }
+
+        private void IssueBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            bool flag = !isResetting && issueBox.SelectedValue != null;
+            if (flag)
+            {
+                selectedIssue = issueBox.SelectedValue.ToString();
+            }
+        }
+
+        private void CloseFiltersButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            filterPanel.Visibility = System.Windows.Visibility.Hidden;
+        }
+
+        private void ResetButton_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // isResetting must be set before the boxes are cleared. Clearing Items raises
+            // SelectionChanged, and the handlers would otherwise refill the dependent lists.
+            isResetting = true;
+            titleBox.Text = string.Empty;
+            volumeBox.Text = string.Empty;
+            issueBox.Text = string.Empty;
+            volumeBox.Items.Clear();
+            issueBox.Items.Clear();
+            selectedTitle = string.Empty;
+            selectedVolume = string.Empty;
+            selectedIssue = string.Empty;
+            // The flag is cleared before FillTitles, so later user picks in the title box are
+            // handled.
+            isResetting = false;
+            // Only the title list is filled here. The volume and issue lists are filled one after
+            // another as the user makes each pick.
+            FillTitles();
+            filterPanel.Visibility = System.Windows.Visibility.Visible;
+        }
+
+        private void FillComboBox(List<string> values, ref System.Windows.Controls.ComboBox box, bool sort)
+        {
+            // Old items are cleared first, so repeated fills never pile up entries.
+            box.Items.Clear();
+            // Duplicates are removed before sorting. The sort uses the current culture's string
+            // order.
+            values = values.Distinct<string>().ToList<string>();
+            bool flag = sort;
+            if (flag)
+            {
+                values.Sort();
+            }
+            for (int index = 0; index < values.Count; index++)
+            {
+                box.Items.Add(values[index]);
+            }
+        }
+
+        public void OnContextAssigned(object sender)
+        {
+        }
+
+        public string GetViewName()
+        {
+            return StringTable.ew(-1053017551);
+        }
+
+        public CBCollection GetCollection()
+        {
+            return collection;
+        }
+    }
+}

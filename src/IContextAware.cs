@@ -1,0 +1,7 @@
+/// <summary>
+/// Anything that can be given a context object after it is created.
+/// </summary>
+public interface IContextAware
+{
+    void SetContext(object p0);
+}

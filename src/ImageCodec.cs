@@ -1,0 +1,115 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Interop;
+using System.Windows.Media.Imaging;
+using Image = System.Drawing.Image;
+
+/// <summary>
+/// Converts between GDI+ images, WPF images and base64 text; every conversion goes through an
+/// encoded byte stream, never a shared pixel buffer.
+/// </summary>
+public static class ImageCodec
+{
+    public static string FileToDataUri(string file)
+    {
+        string ss = string.Empty;
+        using (Image img = Image.FromFile(file))
+        {
+            // The suffix checks are case-sensitive, and any unmatched suffix falls through to
+            // JPEG.
+            if (file.EndsWith(StringTable.ew(-1053018344)))
+            {
+                ss = StringTable.ew(-1053018349) + EncodeImage(img, ImageFormat.Png);
+            }
+            else if (file.EndsWith(StringTable.ew(-1053018256)))
+            {
+                ss = StringTable.ew(-1053018261) + EncodeImage(img, ImageFormat.Gif);
+            }
+            else if (file.EndsWith(StringTable.ew(-1053018296)))
+            {
+                ss = StringTable.ew(-1053018301) + EncodeImage(img, ImageFormat.Bmp);
+            }
+            else
+            {
+                ss = StringTable.ew(-1053018464) + EncodeImage(img, ImageFormat.Jpeg);
+            }
+        }
+
+        return ss;
+    }
+
+    public static string EncodeImage(Image file, ImageFormat format)
+    {
+        using (MemoryStream ms = new MemoryStream())
+        {
+            file.Save(ms, format);
+            return Convert.ToBase64String(ms.ToArray());
+        }
+    }
+
+    public static byte[] ToPngBytes(System.Windows.Controls.Image img)
+    {
+        BitmapImage image = img.Source as BitmapImage;
+        MemoryStream memoryStream = new MemoryStream();
+        PngBitmapEncoder encoder = new PngBitmapEncoder();
+        encoder.Frames.Add(BitmapFrame.Create(image));
+        encoder.Save(memoryStream);
+        // GetBuffer returns the whole internal buffer, which can be longer than the written PNG,
+        // so the array may end in unused zero bytes.
+        return memoryStream.GetBuffer();
+    }
+
+    public static string ToBase64Png(Image imageIn)
+    {
+        using (MemoryStream ms = new MemoryStream())
+        {
+            imageIn.Save(ms, ImageFormat.Png);
+            return Convert.ToBase64String(ms.ToArray());
+        }
+    }
+
+    public static Image Base64ToImage(string base64ImageString)
+    {
+        Image imageOut;
+        // FromBase64String throws FormatException on text that is not valid base64.
+        using (MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64ImageString)))
+        {
+            // The image is read while the stream is open; it is used after the stream is disposed.
+            imageOut = Image.FromStream(memoryStream);
+        }
+        return imageOut;
+    }
+
+    public static Image WpfToBitmap(System.Windows.Controls.Image img)
+    {
+        // The MemoryStream is left open on purpose: a GDI+ Bitmap built from a stream needs that
+        // stream for its whole lifetime.
+        return new Bitmap(new MemoryStream(ImageCodec.ToPngBytes(img)));
+    }
+
+    public static System.Windows.Controls.Image BitmapToWpfImage(Image image)
+    {
+        return new System.Windows.Controls.Image
+        {
+            Source = ImageCodec.ToBitmapSource(new System.Drawing.Bitmap(image)),
+            Width = image.Width,
+            Height = image.Height,
+            Stretch=Stretch.Fill
+        };
+    }
+
+    public static BitmapSource ToBitmapSource(Bitmap bmp)
+    {
+        // GetHbitmap creates a GDI handle that this method does not release.
+        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                       bmp.GetHbitmap(),
+                       IntPtr.Zero,
+                       Int32Rect.Empty,
+                       BitmapSizeOptions.FromEmptyOptions());
+    }
+}
