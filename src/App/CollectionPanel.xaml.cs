@@ -11,7 +11,7 @@ using ProtoBuf;
 
 namespace App
 {
-    public sealed partial class CollectionPanel : UserControl, IContextAware
+    public sealed partial class CollectionPanel : UserControl, IContextAware, IBrowseView
     {
         /// <summary>
         /// Set only by Admin_Click and never cleared here, so once set, the filter actions open the
