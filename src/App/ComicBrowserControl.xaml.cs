@@ -532,10 +532,10 @@ namespace App
                 }
                 // Matching gets looser in three passes: title, volume and issue first, then title
                 // and volume, then title alone. The first hit in list order wins.
+                title = title.ToUpper();
                 for (int i = 0; i < queryItems.Count; i++)
                 {
-                    // The row title is upper-cased before comparing, so only an upper-case search
-                    // title can match.
+                    // Both titles are upper-cased before comparing, so the match ignores case.
                     bool flag3 = queryItems[i].Title.ToUpper().Equals(title) && queryItems[i].Volume == num && queryItems[i].Issue == num2;
                     if (flag3)
                     {
