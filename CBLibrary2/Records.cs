@@ -29,7 +29,6 @@ namespace CBLibrary2
             yearended = _yearended;
         }
 
-        public int getid() { return id; }
         public string getpublisher() { return publisher; }
         public string getwebsite() { return website; }
         public string getemail() { return email; }
@@ -56,7 +55,6 @@ namespace CBLibrary2
         [ProtoMember(9, IsRequired = true)] internal int characterid = -1;
         [ProtoMember(10, IsRequired = true)] internal int genreid = -1;
 
-        public int getid() { return id; }
         public string gettitle() { return title; }
         public int getvolume() { return volume; }
         public int getpublisherid() { return publisherid; }
@@ -175,7 +173,6 @@ namespace CBLibrary2
         [ProtoMember(1, IsRequired = true)] internal int id = -1;
         [ProtoMember(2)] internal string name = string.Empty;
 
-        public int getid() { return id; }
         public string getname() { return name; }
     }
 }

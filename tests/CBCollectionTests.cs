@@ -73,7 +73,7 @@ public class CBCollectionTests
         Assert.Equal(-1, c.findtitleid("Avengers", 3));
         Assert.Equal(-1, c.findissueid("Avengers", 1, 2));
         Assert.Equal(-1, c.findcomicid("Conan", 1, 1, "Mint"));
-        Assert.Equal(-1, c.findpublisher(-1).getid());
+        Assert.Equal(string.Empty, c.findpublisher(-1).getpublisher());
         Assert.Equal(string.Empty, c.findtitle(99).gettitle());
         Assert.Equal(string.Empty, c.findissue(-1).getscan());
         Assert.Equal(-1, c.findcomic(-1).getissueid());
