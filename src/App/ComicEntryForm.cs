@@ -1160,9 +1160,10 @@ namespace App
 
 
 
-                // In edit mode the fields are filled only when a stored title was found, so text
-                // typed for a new record is not wiped by a blank one.
-                if (visualmode != StringTable.ew(-1053020791) || visualmode == StringTable.ew(-1053020791) && temptitleid != -1)
+                // In edit mode, and when the form opened on a detail panel, the fields are filled
+                // only when a stored title was found, so text typed for a new record is not wiped
+                // by a blank one.
+                if (visualmode != StringTable.ew(-1053020791) && !openedondetailpanel() || temptitleid != -1)
                 {
                     settitlevalues(temptitle);
 
@@ -1207,7 +1208,7 @@ namespace App
                     enabledefaultissue();
                 }
 
-                if (visualmode != StringTable.ew(-1053020791) || visualmode == StringTable.ew(-1053020791) && tempissueid != -1)
+                if (visualmode != StringTable.ew(-1053020791) && !openedondetailpanel() || tempissueid != -1)
                 {
                     settitlevalues(tempissue);
 
@@ -1245,7 +1246,7 @@ namespace App
                 }
 
 
-                if (visualmode != StringTable.ew(-1053020791) || visualmode == StringTable.ew(-1053020791) && tempcomicid != -1)
+                if (visualmode != StringTable.ew(-1053020791) && !openedondetailpanel() || tempcomicid != -1)
                 {
                     settitlevalues(tempcomic);
                 }
@@ -1289,7 +1290,7 @@ namespace App
 
             }
 
-            if (visualmode != StringTable.ew(-1053020791) || visualmode == StringTable.ew(-1053020791) && temppublisherid != -1)
+            if (visualmode != StringTable.ew(-1053020791) && !openedondetailpanel() || temppublisherid != -1)
             {
                 settitlevalues(temppublisher);
             }
@@ -1426,6 +1427,14 @@ namespace App
 
 
 
+        /// <summary>
+        /// True in the modes that setupform opens on a detail panel instead of the main fields.
+        /// </summary>
+        private bool openedondetailpanel()
+        {
+            return !mode.Equals(StringTable.ew(-1053021175)) && !mode.Equals(StringTable.ew(-1053020745));
+        }
+
         private void establishpubentry(object sender, SelectionChangedEventArgs e)
         {
 
@@ -1433,12 +1442,13 @@ namespace App
         }
 
         /// <summary>
-        /// Copies the title into the main field only when that field is empty or in edit mode.
-        /// Setting it raises the main field's change handler, which runs the lookups.
+        /// Copies the title into the main field only when that field is empty, in edit mode, or
+        /// when the form opened on a detail panel. Setting it raises the main field's change
+        /// handler, which runs the lookups.
         /// </summary>
         private void establishtitleentry(object sender, SelectionChangedEventArgs e)
         {
-            if (ComboSeriesTitle.Text == string.Empty || visualmode == StringTable.ew(-1053020791))
+            if (ComboSeriesTitle.Text == string.Empty || visualmode == StringTable.ew(-1053020791) || openedondetailpanel())
             {
                 ComboSeriesTitle.Text = ComboTitleName.Text;
             }
@@ -1448,7 +1458,7 @@ namespace App
 
         private void establishtitleentry(object sender, TextChangedEventArgs e)
         {
-            if (ComboSeriesTitle.Text == string.Empty || visualmode == StringTable.ew(-1053020791))
+            if (ComboSeriesTitle.Text == string.Empty || visualmode == StringTable.ew(-1053020791) || openedondetailpanel())
             {
                 ComboSeriesTitle.Text = ComboTitleName.Text;
             }
@@ -1457,7 +1467,7 @@ namespace App
 
         private void establishtitlevolumeentry(object sender, TextChangedEventArgs e)
         {
-            if (TextSeriesVolume.Text == string.Empty || visualmode == StringTable.ew(-1053020791))
+            if (TextSeriesVolume.Text == string.Empty || visualmode == StringTable.ew(-1053020791) || openedondetailpanel())
             {
                 TextSeriesVolume.Text = TextTitleVolume.Text;
             }
@@ -1467,7 +1477,7 @@ namespace App
 
         private void establishissueissueentry(object sender, TextChangedEventArgs e)
         {
-            if (TextIssueNumber.Text == string.Empty || visualmode == StringTable.ew(-1053020791))
+            if (TextIssueNumber.Text == string.Empty || visualmode == StringTable.ew(-1053020791) || openedondetailpanel())
             {
                 TextIssueNumber.Text = TextIssueNumberEdit.Text;
             }
@@ -1479,7 +1489,7 @@ namespace App
         /// </summary>
         private void establishpubcopyentry(object sender, SelectionChangedEventArgs e)
         {
-            if (ComboPublisher.Text == string.Empty || visualmode == StringTable.ew(-1053020791))
+            if (ComboPublisher.Text == string.Empty || visualmode == StringTable.ew(-1053020791) || openedondetailpanel())
             {
                 ComboPublisher.Text = ComboPublisherLink.Text;
                 establishpublisherid();
@@ -1488,7 +1498,7 @@ namespace App
 
         private void pubtext(object sender, TextChangedEventArgs e)
         {
-            if (ComboPublisher.Text == string.Empty || visualmode == StringTable.ew(-1053020791))
+            if (ComboPublisher.Text == string.Empty || visualmode == StringTable.ew(-1053020791) || openedondetailpanel())
             {
                 ComboPublisher.Text = ComboPublisherLink.Text;
                 establishpublisherid();
