@@ -37,8 +37,8 @@ namespace CBLibrary2
         public void setchanged(bool _changed) { changed = _changed; }
         public bool getreportset() { return reportset; }
         public void setreportset(bool _reportset) { reportset = _reportset; }
-        public List<ReportCellStyle> getreptfields() { return reptfields; }
-        public void setreptfields(List<ReportCellStyle> fields) { reptfields = fields; }
+        public List<ReportCellStyle> getreptfields() { return new List<ReportCellStyle>(reptfields); }
+        public void setreptfields(List<ReportCellStyle> fields) { reptfields = new List<ReportCellStyle>(fields); }
         #endregion
 
         #region Names for the combo boxes

@@ -286,7 +286,12 @@ public class CBCollectionTests
         CBCollection c = Sample();
         c.addwants("Conan", 1, 2);
         c.addsubscription("Avengers", 2, 2);
-        c.setreptfields(new System.Collections.Generic.List<ReportCellStyle> { new ReportCellStyle("Title", "Arial", "", "1", "2", "3", "Black", "1", "120", "14", "Bold", "Red", "White", "10", "Normal", "Black", "Yellow") });
+        var fields = new System.Collections.Generic.List<ReportCellStyle> { new ReportCellStyle("Title", "Arial", "", "1", "2", "3", "Black", "1", "120", "14", "Bold", "Red", "White", "10", "Normal", "Black", "Yellow") };
+        c.setreptfields(fields);
+        // The report editor works on its own list; only Create stores it.
+        fields.Clear();
+        c.getreptfields().Clear();
+        Assert.Single(c.getreptfields());
         c.setreportset(true);
         string file = Path.GetTempFileName();
         // As CollectionPanel.SaveCollection writes it, and LoadCollection reads it.
