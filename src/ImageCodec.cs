@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -54,14 +55,12 @@ public static class ImageCodec
 
     public static byte[] ToPngBytes(System.Windows.Controls.Image img)
     {
-        BitmapImage image = img.Source as BitmapImage;
+        BitmapSource image = img.Source as BitmapSource;
         MemoryStream memoryStream = new MemoryStream();
         PngBitmapEncoder encoder = new PngBitmapEncoder();
         encoder.Frames.Add(BitmapFrame.Create(image));
         encoder.Save(memoryStream);
-        // GetBuffer returns the whole internal buffer, which can be longer than the written PNG,
-        // so the array may end in unused zero bytes.
-        return memoryStream.GetBuffer();
+        return memoryStream.ToArray();
     }
 
     public static string ToBase64Png(Image imageIn)
@@ -76,12 +75,10 @@ public static class ImageCodec
     public static Image Base64ToImage(string base64ImageString)
     {
         Image imageOut;
-        // FromBase64String throws FormatException on text that is not valid base64.
-        using (MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64ImageString)))
-        {
-            // The image is read while the stream is open; it is used after the stream is disposed.
-            imageOut = Image.FromStream(memoryStream);
-        }
+        // FromBase64String throws FormatException on text that is not valid base64. The stream is
+        // left open: a GDI+ image read from a stream needs that stream for its whole lifetime.
+        MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64ImageString));
+        imageOut = Image.FromStream(memoryStream);
         return imageOut;
     }
 
@@ -94,22 +91,37 @@ public static class ImageCodec
 
     public static System.Windows.Controls.Image BitmapToWpfImage(Image image)
     {
-        return new System.Windows.Controls.Image
+        using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(image))
         {
-            Source = ImageCodec.ToBitmapSource(new System.Drawing.Bitmap(image)),
-            Width = image.Width,
-            Height = image.Height,
-            Stretch=Stretch.Fill
-        };
+            return new System.Windows.Controls.Image
+            {
+                Source = ImageCodec.ToBitmapSource(bitmap),
+                Width = image.Width,
+                Height = image.Height,
+                Stretch=Stretch.Fill
+            };
+        }
     }
 
     public static BitmapSource ToBitmapSource(Bitmap bmp)
     {
-        // GetHbitmap creates a GDI handle that this method does not release.
-        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                       bmp.GetHbitmap(),
-                       IntPtr.Zero,
-                       Int32Rect.Empty,
-                       BitmapSizeOptions.FromEmptyOptions());
+        // GetHbitmap creates a GDI handle. The bitmap source copies its pixels, so the handle
+        // is released once the source is made.
+        IntPtr hBitmap = bmp.GetHbitmap();
+        try
+        {
+            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                           hBitmap,
+                           IntPtr.Zero,
+                           Int32Rect.Empty,
+                           BitmapSizeOptions.FromEmptyOptions());
+        }
+        finally
+        {
+            DeleteObject(hBitmap);
+        }
     }
+
+    [DllImport("gdi32.dll")]
+    internal static extern bool DeleteObject(IntPtr hObject);
 }
