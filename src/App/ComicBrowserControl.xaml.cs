@@ -253,11 +253,11 @@ namespace App
         public byte[] ImageToBytes(System.Windows.Controls.Image image)
         {
             PngBitmapEncoder pngBitmapEncoder = new PngBitmapEncoder();
-            BitmapImage bitmapImage = image.Source as BitmapImage;
+            BitmapSource bitmapImage = image.Source as BitmapSource;
             pngBitmapEncoder.Frames.Add(BitmapFrame.Create(bitmapImage));
             MemoryStream memoryStream = new MemoryStream();
             pngBitmapEncoder.Save(memoryStream);
-            return memoryStream.GetBuffer();
+            return memoryStream.ToArray();
         }
 
         private string ImageToBase64(System.Drawing.Image image)
@@ -274,10 +274,10 @@ namespace App
         public System.Drawing.Image Base64ToImage(string base64)
         {
             System.Drawing.Image result;
-            using (MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64)))
-            {
-                result = System.Drawing.Image.FromStream(memoryStream);
-            }
+            // The stream is left open: a GDI+ image read from a stream needs that stream for its
+            // whole lifetime.
+            MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64));
+            result = System.Drawing.Image.FromStream(memoryStream);
             return result;
         }
 
@@ -291,18 +291,30 @@ namespace App
         {
             // The control image takes its pixel size from the source bitmap. ShowDetails keeps
             // only its Source, so Width, Height and Stretch have no effect there.
-            return new System.Windows.Controls.Image
+            using (Bitmap bitmap = new Bitmap(image))
             {
-                Source = BitmapToSource(new Bitmap(image)),
-                Width = image.Width,
-                Height = image.Height,
-                Stretch = System.Windows.Media.Stretch.Fill
-            };
+                return new System.Windows.Controls.Image
+                {
+                    Source = BitmapToSource(bitmap),
+                    Width = image.Width,
+                    Height = image.Height,
+                    Stretch = System.Windows.Media.Stretch.Fill
+                };
+            }
         }
 
         public static BitmapSource BitmapToSource(Bitmap bitmap)
         {
-            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), System.IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            // The bitmap source copies the pixels, so the GDI handle is released once it is made.
+            System.IntPtr hBitmap = bitmap.GetHbitmap();
+            try
+            {
+                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, System.IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                ImageCodec.DeleteObject(hBitmap);
+            }
         }
 
         private void ShowDetails()
@@ -341,7 +353,10 @@ namespace App
             {
                 try
                 {
-                    coverImage.Source = ToControlImage(Base64ToImage(currentIssue.getscan())).Source;
+                    using (System.Drawing.Image scan = Base64ToImage(currentIssue.getscan()))
+                    {
+                        coverImage.Source = ToControlImage(scan).Source;
+                    }
                 }
                 catch
                 {
@@ -368,9 +383,9 @@ namespace App
 
         private void DeleteButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            // The index is read before the removal, because RemoveAt below relies on grid rows and
-            // queryItems sharing the same order.
-            int selectedIndex = comicsGrid.SelectedIndex;
+            // The row is read before the removal. The grid's view may be sorted, so the row is
+            // removed from queryItems as an item, not by its index in the view.
+            QueryType selectedItem = comicsGrid.SelectedItem as QueryType;
             bool flag = !collection.RemoveComic(currentComic.getid());
             if (flag)
             {
@@ -380,7 +395,7 @@ namespace App
             }
             else
             {
-                queryItems.RemoveAt(selectedIndex);
+                queryItems.Remove(selectedItem);
                 // List<T> raises no change notifications, so ItemsSource is set to null and back
                 // to make the grid redraw.
                 comicsGrid.ItemsSource = null;
