@@ -236,10 +236,15 @@ namespace App
             }
             else if (_mode.Equals(StringTable.ew(-1053021893)))
             {
-                // Needs a numeric volume in VolumeComboBox. int.Parse throws here, and this method
-                // has no catch.
-                int count = _collection.gettitletotal(TitleComboBox.Text, int.Parse(VolumeComboBox.Text));
-                double value = _collection.gettitlevalue(TitleComboBox.Text, int.Parse(VolumeComboBox.Text));
+                // Needs a numeric volume in VolumeComboBox. With no volume picked, or one that is
+                // not a number, no total is shown.
+                int volume;
+                if (!int.TryParse(VolumeComboBox.Text, out volume))
+                {
+                    return;
+                }
+                int count = _collection.gettitletotal(TitleComboBox.Text, volume);
+                double value = _collection.gettitlevalue(TitleComboBox.Text, volume);
                 ShowTotal(count, value, TitleComboBox.Text);
             }
             else if (_mode.Equals(StringTable.ew(-1053021916)))
@@ -268,22 +273,37 @@ namespace App
             }
             else if (_mode.Equals(StringTable.ew(-1053021791)))
             {
-                // The volume and the typed issue must parse as integers. The text is cleared
-                // afterwards so the next wanted issue can be typed straight away.
-                _collection.addwants(_selectedTitle, int.Parse(_selectedVolume), int.Parse(IssueComboBox.Text));
+                // The volume and the typed issue must parse as integers, else nothing is added. The
+                // text is cleared afterwards so the next wanted issue can be typed straight away.
+                int volume, issue;
+                if (!int.TryParse(_selectedVolume, out volume) || !int.TryParse(IssueComboBox.Text, out issue))
+                {
+                    return;
+                }
+                _collection.addwants(_selectedTitle, volume, issue);
                 IssueComboBox.Text = string.Empty;
             }
             else if (_mode.Equals(StringTable.ew(-1053021804)))
             {
-                // A result of -1 means the title and volume are not in the collection. The
-                // subscription is refused, and the grid is hidden so the message can be seen.
-                if (_collection.findtitleid(TitleComboBox.Text, int.Parse(_selectedVolume)) == -1)
+                // A volume or issue that is not a number adds nothing. A result of -1 means the
+                // title and volume are not in the collection. The subscription is refused, and the
+                // grid is hidden so the message can be seen.
+                int volume, issue;
+                if (!int.TryParse(_selectedVolume, out volume))
+                {
+                    return;
+                }
+                if (_collection.findtitleid(TitleComboBox.Text, volume) == -1)
                 {
                     ShowMessage(StringTable.ew(-1053021862));
                     SelectionGrid.Visibility = Visibility.Hidden;
                     return;
                 }
-                _collection.addsubscription(_selectedTitle, int.Parse(_selectedVolume), int.Parse(IssueComboBox.Text));
+                if (!int.TryParse(IssueComboBox.Text, out issue))
+                {
+                    return;
+                }
+                _collection.addsubscription(_selectedTitle, volume, issue);
                 IssueComboBox.Text = string.Empty;
             }
             else
@@ -386,6 +406,7 @@ namespace App
             _mode = StringTable.ew(-1053021073);
             FillComboBox(_collection.gettitles(), ref EntryComboBox, true);
             FillComboBox(_collection.gettitles(), ref EntrySecondComboBox, true);
+            EntrySecondComboBox.Visibility = Visibility.Visible;
         }
 
         /// <summary>
@@ -409,6 +430,7 @@ namespace App
             _mode = StringTable.ew(-1053021085);
             FillComboBox(_collection.getpublishers(), ref EntryComboBox, true);
             FillComboBox(_collection.getpublishers(), ref EntrySecondComboBox, true);
+            EntrySecondComboBox.Visibility = Visibility.Visible;
         }
 
         private void AddCharacter_Click(object sender, RoutedEventArgs e)
@@ -418,6 +440,7 @@ namespace App
             _mode = StringTable.ew(-1053022135);
             FillComboBox(_collection.getcharacters(), ref EntryComboBox, true);
             FillComboBox(_collection.getcharacters(), ref EntrySecondComboBox, true);
+            EntrySecondComboBox.Visibility = Visibility.Visible;
         }
 
         private void AddGenre_Click(object sender, RoutedEventArgs e)
@@ -427,6 +450,7 @@ namespace App
             _mode = StringTable.ew(-1053022335);
             FillComboBox(_collection.getgenres(), ref EntryComboBox, true);
             FillComboBox(_collection.getgenres(), ref EntrySecondComboBox, true);
+            EntrySecondComboBox.Visibility = Visibility.Visible;
         }
 
         private void ShowFileGrid_Click(object sender, RoutedEventArgs e)
@@ -442,7 +466,7 @@ namespace App
         private CBCollection LoadCollection(string fileName)
         {
             CBCollection collection;
-            using (Stream stream = File.Open(fileName, FileMode.Open))
+            using (Stream stream = File.Open(fileName, FileMode.Open, FileAccess.Read))
             using (DeflateStream deflate = new DeflateStream(stream, CompressionMode.Decompress))
             {
                 collection = Serializer.Deserialize<CBCollection>(deflate);
@@ -452,13 +476,12 @@ namespace App
 
         /// <summary>
         /// Always returns a collection. If the dialog is cancelled or the extension is not
-        /// recognised, a new empty one is returned, and OpenFile_Click assigns it in place of the
-        /// current collection.
+        /// recognised, the current collection is returned, so OpenFile_Click keeps it.
         /// </summary>
         private CBCollection OpenCollectionFile()
         {
             OpenFileDialog dialog = new OpenFileDialog();
-            CBCollection collection = new CBCollection();
+            CBCollection collection = _collection;
             dialog.DefaultExt = StringTable.ew(-1053022219);
             dialog.Filter = StringTable.ew(-1053022231);
             if (dialog.ShowDialog() == true)
@@ -492,7 +515,7 @@ namespace App
                 else
                 {
                     // Only the button caption changes here. The collection returned is still the
-                    // empty one created above.
+                    // current one.
                     OpenFileButton.Content = dialog.FileName;
                 }
             }
@@ -623,8 +646,8 @@ namespace App
             EntryLabel.Content = StringTable.ew(-1053022531);
             _mode = StringTable.ew(-1053022588);
             FillComboBox(_collection.getcreators(), ref EntryComboBox, true);
-            // Creators use a single list, so the second combo is hidden. No handler shown here
-            // makes it visible again.
+            // Creators use a single list, so the second combo is hidden. The other Add…_Click
+            // handlers show it again.
             EntrySecondComboBox.Visibility = Visibility.Hidden;
         }
 
