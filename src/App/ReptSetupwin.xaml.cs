@@ -68,8 +68,7 @@ namespace App
 
         /// <summary>
         /// Fields come from the saved report settings when the collection has them, otherwise from
-        /// the built-in defaults. Unlike the other constructors, this one also fills the style
-        /// editor's font combo.
+        /// the built-in defaults.
         /// </summary>
         public ReportEditorControl(CBCollection cc, string filter = "All")
         {
@@ -115,6 +114,7 @@ namespace App
 
             this.collection = cc;
             this.LoadFontFamilies(this.FontFamilyCombo);
+            this.LoadFontFamilies(this.StyleFontCombo);
             this.LoadFieldNames(this.AvailableFieldsList);
             if (this.collection.getreportset())
             {
@@ -149,6 +149,7 @@ namespace App
                 this.columns = columns;
                 this.padding = pad1;
                 this.LoadFontFamilies(this.FontFamilyCombo);
+                this.LoadFontFamilies(this.StyleFontCombo);
 
                 var temp = new string[] { StringTable.ew(-1053021073), StringTable.ew(-1053022714), StringTable.ew(-1053021061) };
                 this.LoadNamedFields(this.AvailableFieldsList, temp);
@@ -183,6 +184,7 @@ namespace App
 
                 this.collection = cc;
                 this.LoadFontFamilies(this.FontFamilyCombo);
+                this.LoadFontFamilies(this.StyleFontCombo);
                 this.LoadNamedFields(this.AvailableFieldsList, columns);
 
                 this.SetDefaults();
@@ -243,8 +245,9 @@ namespace App
             this.AvailableFieldsList.Items.Clear();
             this.SelectedFieldsList.Items.Clear();
             this.SetDefaultColors();
-            // LoadFontFamilies appends, so this adds a second copy of every system font to the
-            // combo and reselects the first entry.
+            // LoadFontFamilies appends, so the combo is cleared first; it then holds each system
+            // font once and reselects the first entry.
+            this.FontFamilyCombo.Items.Clear();
             this.LoadFontFamilies(this.FontFamilyCombo);
             this.LoadFieldNames(this.AvailableFieldsList);
             this.SetDefaults();
@@ -267,7 +270,14 @@ namespace App
             var d = await this.BuildDocumentAsync(name, fs, report, makeRandom, cs);
             this.LoadingGrid.Visibility = Visibility.Hidden;
             this.ViewProgressButton.Visibility = Visibility.Visible;
-            this.PreviewReader.Background = this.ToBrush(this.HeadingBackgroundBox.Text);
+            try
+            {
+                this.PreviewReader.Background = this.ToBrush(this.HeadingBackgroundBox.Text);
+            }
+            catch
+            {
+                // Text that is not a colour leaves the reader's background as it was.
+            }
             // Assigning the same document again does not trigger a re-layout. The zoom change
             // below is what forces it.
             this.PreviewReader.Document = this.PreviewDocument;
@@ -290,12 +300,17 @@ namespace App
         /// </summary>
         private void RefreshReport()
         {
+            // A row count box that is empty or not a number leaves the preview as it is. The cast
+            // throws if the check box is indeterminate.
+            int rowCount;
+            if (!int.TryParse(this.RowCountBox.Text, out rowCount))
+            {
+                return;
+            }
             this.LoadingText.Text = StringTable.ew(-1053023577);
             this.LoadingGrid.Visibility = Visibility.Visible;
             this.ViewProgressButton.Visibility = Visibility.Hidden;
-            // int.Parse throws if the row count box is empty or not a number. Nothing here catches
-            // that, and the cast throws if the check box is indeterminate.
-            this.ShowReport(this.ReportTitleBox.Text, int.Parse(this.RowCountBox.Text), this.cellStyles, (bool)this.ShowDetailCheck.IsChecked, this.DetailTextBox.Text);
+            this.ShowReport(this.ReportTitleBox.Text, rowCount, this.cellStyles, (bool)this.ShowDetailCheck.IsChecked, this.DetailTextBox.Text);
         }
 
         /// <summary>
@@ -380,12 +395,9 @@ namespace App
         /// </summary>
         private void SetDefaults()
         {
-            // The preferred font is selected only if it is installed. Otherwise the first system
-            // font chosen by LoadFontFamilies stays selected.
-            if (this.FontFamilyCombo.Items.Contains(StringTable.ew(-1053023504)))
-            {
-                this.FontFamilyCombo.SelectedItem = StringTable.ew(-1053023504);
-            }
+            // The preferred font is selected only if it is installed. Otherwise FindIndex gives 0,
+            // the first system font chosen by LoadFontFamilies.
+            this.FontFamilyCombo.SelectedIndex = this.FindIndex(this.FontFamilyCombo, StringTable.ew(-1053023504));
             // SetSizes only changes the text boxes and combo text. AddField reads the size combos
             // through SelectedIndex, so the heading and data sizes it stores come from the
             // selected combo items, not from this text.
@@ -493,8 +505,7 @@ namespace App
         }
 
         /// <summary>
-        /// Throws when the text is not a colour BrushConverter recognizes. ShowReport calls this
-        /// without a guard.
+        /// Throws when the text is not a colour BrushConverter recognizes. ShowReport catches that.
         /// </summary>
         private Brush ToBrush(string hexcolor)
         {
@@ -793,8 +804,8 @@ namespace App
         /// </summary>
         private void OnCreateReportClick(object sender, RoutedEventArgs e)
         {
-            // The preview is rebuilt before saving. The rebuild completes synchronously, so a
-            // parse failure in RefreshReport stops the save as well.
+            // The preview is rebuilt before saving. The rebuild completes synchronously. A row count
+            // that is not a number leaves the preview as it was, and the fields are still saved.
             this.SetupGrid.Visibility = Visibility.Hidden;
             this.ExtraOptionsGrid.Visibility = Visibility.Hidden;
             this.RefreshReport();
@@ -865,7 +876,10 @@ namespace App
         {
             // Clearing the other list's selection keeps only one list active, so the add/update
             // button acts on a single field. The cleared list still raises its own
-            // SelectionChanged, which switches the caption back.
+            // SelectionChanged; both handlers return at once when their own list has no
+            // selection, so neither clears the pick just made.
+            if (this.AvailableFieldsList.SelectedIndex < 0)
+                return;
             this.SelectedFieldsList.SelectedIndex = -1;
             this.AddRemoveButton.Content = StringTable.ew(-1053020739);
         }
@@ -873,13 +887,14 @@ namespace App
         private void OnSelectedFieldsSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Setting AvailableFieldsList.SelectedIndex to -1 raises its SelectionChanged, which
-            // resets the caption before it is set again here. The caption written on the next line
-            // is the one that ends up shown.
+            // returns at once because that list then has no selection.
+            if (this.SelectedFieldsList.SelectedIndex < 0)
+                return;
             this.AvailableFieldsList.SelectedIndex = -1;
             this.AddRemoveButton.Content = StringTable.ew(-1053017256);
 
-            // When the selection is cleared, i is -1 and cellStyles[i] throws. The empty catch
-            // turns that into "leave the editor controls as they are".
+            // If anything below throws, the empty catch turns that into "leave the editor controls
+            // as they are".
             try
             {
                 var i = this.SelectedFieldsList.SelectedIndex;
