@@ -1720,7 +1720,7 @@ namespace App
         }
         /// <summary>
         /// A numeric month becomes its month name; with this format info, "3" gives "March". Text
-        /// that is not a number, or is below 1, is returned as it was typed.
+        /// that is not a number, or is not a month from 1 to 12, is returned as it was typed.
         /// </summary>
         private string cbx_period(string txt)
         {
@@ -1728,7 +1728,7 @@ namespace App
             // on the user's culture.
             System.Globalization.DateTimeFormatInfo dateInfo = new System.Globalization.DateTimeFormatInfo();
             int month;
-            if (!int.TryParse(txt, out month) || month < 1 || month > 13)
+            if (!int.TryParse(txt, out month) || month < 1 || month > 12)
             {
                 return txt;
             }
