@@ -123,5 +123,5 @@ public static class ImageCodec
     }
 
     [DllImport("gdi32.dll")]
-    internal static extern bool DeleteObject(IntPtr hObject);
+    private static extern bool DeleteObject(IntPtr hObject);
 }

@@ -305,16 +305,8 @@ namespace App
 
         public static BitmapSource BitmapToSource(Bitmap bitmap)
         {
-            // The bitmap source copies the pixels, so the GDI handle is released once it is made.
-            System.IntPtr hBitmap = bitmap.GetHbitmap();
-            try
-            {
-                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, System.IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-            }
-            finally
-            {
-                ImageCodec.DeleteObject(hBitmap);
-            }
+            // ImageCodec releases the GDI handle once the bitmap source is made.
+            return ImageCodec.ToBitmapSource(bitmap);
         }
 
         private void ShowDetails()
