@@ -52,7 +52,7 @@ namespace App
             InitializeComponent();
             collection = source;
             LoadAllTable();
-            comicsGrid.ItemsSource = ((System.Collections.IEnumerable)queryItems);
+            comicsGrid.ItemsSource = queryItems;
             // Index 2 is selected first, then the requested row. With fewer than three rows,
             // SelectRow catches the failure and returns null, so construction still goes on.
             SelectRow(comicsGrid, 2);
@@ -64,8 +64,8 @@ namespace App
             InitializeComponent();
             collection = source;
             viewMode = mode;
-            reportItems = ((IEnumerable<QueryReport>)collection.getalldata()).ToList();
-            comicsGrid.ItemsSource = ((System.Collections.IEnumerable)reportItems);
+            reportItems = collection.getalldata();
+            comicsGrid.ItemsSource = reportItems;
             toggleLayoutButton.Content = StringTable.ew(-1053017466);
             // Report mode binds reportItems, not queryItems. Filling, finding and deleting all
             // work on queryItems, which stays null here.
@@ -80,8 +80,7 @@ namespace App
             viewMode = mode;
             // An end of the special marker or an empty string means a single-value range, so end
             // is set equal to start.
-            bool flag = end.Equals(StringTable.ew(-1053022597)) || end == string.Empty;
-            if (flag)
+            if (end.Equals(StringTable.ew(-1053022597)) || end == string.Empty)
             {
                 end = start;
             }
@@ -90,8 +89,7 @@ namespace App
                 // Otherwise the bounds are put in order with string.Compare, which is
                 // culture-sensitive. For example, start "M" and end "C" become "C".."M", so the
                 // loaders always get start <= end.
-                bool flag2 = string.Compare(start, end) > 0;
-                if (flag2)
+                if (string.Compare(start, end) > 0)
                 {
                     string swap = end;
                     end = start;
@@ -100,61 +98,36 @@ namespace App
             }
             // Each mode string picks one loader. An unmatched mode leaves queryItems null, so the
             // grid is bound to nothing.
-            bool flag3 = mode.Equals(StringTable.ew(-1053021073));
-            if (flag3)
+            if (mode.Equals(StringTable.ew(-1053021073)))
             {
                 LoadTitleTable(start, end);
             }
-            else
+            else if (mode.Equals(StringTable.ew(-1053021085)))
             {
-                bool flag4 = mode.Equals(StringTable.ew(-1053021085));
-                if (flag4)
-                {
-                    LoadPublisherTable(start, end);
-                }
-                else
-                {
-                    bool flag5 = mode.Equals(StringTable.ew(-1053022335));
-                    if (flag5)
-                    {
-                        LoadGenreTable(start, end);
-                    }
-                    else
-                    {
-                        bool flag6 = mode.Equals(StringTable.ew(-1053022135));
-                        if (flag6)
-                        {
-                            LoadCharacterTable(start, end);
-                        }
-                        else
-                        {
-                            bool flag7 = mode.Equals(StringTable.ew(-1053022588));
-                            if (flag7)
-                            {
-                                // The creator view filters on a single name and uses only start.
-                                LoadCreatorTable(start);
-                            }
-                            else
-                            {
-                                bool flag8 = mode.Equals(StringTable.ew(-1053021791));
-                                if (flag8)
-                                {
-                                    LoadWantTable();
-                                }
-                                else
-                                {
-                                    bool flag9 = mode.Equals(StringTable.ew(-1053022640));
-                                    if (flag9)
-                                    {
-                                        LoadSubscriptionTable();
-                                    }
-                                }
-                            }
-                        }
-                    }
-                }
+                LoadPublisherTable(start, end);
             }
-            comicsGrid.ItemsSource = ((System.Collections.IEnumerable)queryItems);
+            else if (mode.Equals(StringTable.ew(-1053022335)))
+            {
+                LoadGenreTable(start, end);
+            }
+            else if (mode.Equals(StringTable.ew(-1053022135)))
+            {
+                LoadCharacterTable(start, end);
+            }
+            else if (mode.Equals(StringTable.ew(-1053022588)))
+            {
+                // The creator view filters on a single name and uses only start.
+                LoadCreatorTable(start);
+            }
+            else if (mode.Equals(StringTable.ew(-1053021791)))
+            {
+                LoadWantTable();
+            }
+            else if (mode.Equals(StringTable.ew(-1053022640)))
+            {
+                LoadSubscriptionTable();
+            }
+            comicsGrid.ItemsSource = queryItems;
             SelectRow(comicsGrid, 2);
             selectedRow = SelectRow(comicsGrid, selectedIndex);
             // The normalised bounds are stored only after loading, so they hold the swapped or
@@ -215,10 +188,10 @@ namespace App
         {
             try
             {
-                QueryType Item = (QueryType)comicsGrid.SelectedItem;
+                QueryType item = (QueryType)comicsGrid.SelectedItem;
                 // A grid row is mapped back to a comic by title, volume, issue and condition. The
                 // chain then walks comic, issue, title and publisher.
-                currentComic = collection.findcomic(collection.findcomicid(Item.Title, Item.Volume, Item.Issue, Item.Condition));
+                currentComic = collection.findcomic(collection.findcomicid(item.Title, item.Volume, item.Issue, item.Condition));
                 // Any failure here is swallowed, including a null SelectedItem while ItemsSource
                 // is being reset. In that case the details panel keeps showing the previous comic.
                 currentIssue = collection.findissue(currentComic.getissueid());
@@ -234,8 +207,7 @@ namespace App
         private void EditButton_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // An id of -1 means no comic has been loaded from a selection yet.
-            bool flag = currentComic.getid() != -1;
-            if (flag)
+            if (currentComic.getid() != -1)
             {
                 Navigation.Navigate(new ComicEntryForm(collection, StringTable.ew(-1053021175), currentComic.getid()));
             }
@@ -262,23 +234,19 @@ namespace App
 
         private string ImageToBase64(System.Drawing.Image image)
         {
-            string result;
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 image.Save(memoryStream, ImageFormat.Png);
-                result = Convert.ToBase64String(memoryStream.ToArray());
+                return Convert.ToBase64String(memoryStream.ToArray());
             }
-            return result;
         }
 
         public System.Drawing.Image Base64ToImage(string base64)
         {
-            System.Drawing.Image result;
             // The stream is left open: a GDI+ image read from a stream needs that stream for its
             // whole lifetime.
             MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64));
-            result = System.Drawing.Image.FromStream(memoryStream);
-            return result;
+            return System.Drawing.Image.FromStream(memoryStream);
         }
 
         private System.Drawing.Image ToDrawingImage(System.Windows.Controls.Image image)
@@ -340,8 +308,7 @@ namespace App
             coverlessLabel.Content = currentIssue.getcoverless();
             comicIdLabel.Content = currentComic.getid();
             // The scan is stored as base64 text. An empty string means there is no cover.
-            bool flag = currentIssue.getscan() != string.Empty;
-            if (flag)
+            if (currentIssue.getscan() != string.Empty)
             {
                 try
                 {
@@ -378,8 +345,7 @@ namespace App
             // The row is read before the removal. The grid's view may be sorted, so the row is
             // removed from queryItems as an item, not by its index in the view.
             QueryType selectedItem = comicsGrid.SelectedItem as QueryType;
-            bool flag = !collection.RemoveComic(currentComic.getid());
-            if (flag)
+            if (!collection.RemoveComic(currentComic.getid()))
             {
                 // If the collection refuses the removal, the message shows the comic id and the
                 // issue id, and the list is left unchanged.
@@ -402,14 +368,12 @@ namespace App
                 // ContainerFromIndex returns null for rows that virtualization has not created
                 // yet. Scrolling the item into view makes the grid generate the row.
                 System.Windows.Controls.DataGridRow dataGridRow = (System.Windows.Controls.DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
-                bool flag = dataGridRow == null;
-                if (flag)
+                if (dataGridRow == null)
                 {
                     grid.ScrollIntoView(grid.Items[index]);
                     dataGridRow = (System.Windows.Controls.DataGridRow)grid.ItemContainerGenerator.ContainerFromIndex(index);
                 }
-                bool flag2 = dataGridRow != null;
-                if (flag2)
+                if (dataGridRow != null)
                 {
                     dataGridRow.IsSelected = true;
                 }
@@ -433,26 +397,25 @@ namespace App
         {
             // The button caption doubles as the layout state, so the two captions must stay
             // distinct.
-            bool flag = toggleLayoutButton.Content.ToString() == StringTable.ew(-1053017538);
-            System.Windows.GridLength height; System.Windows.GridLength height2;
-            if (flag)
+            System.Windows.GridLength listHeight; System.Windows.GridLength detailsHeight;
+            if (toggleLayoutButton.Content.ToString() == StringTable.ew(-1053017538))
             {
                 // This is the normal layout: 120 for the detail panel row and 160 for the grid
                 // row.
-                height = new System.Windows.GridLength(120.0);
-                height2 = new System.Windows.GridLength(160.0);
+                detailsHeight = new System.Windows.GridLength(120.0);
+                listHeight = new System.Windows.GridLength(160.0);
                 toggleLayoutButton.Content = StringTable.ew(-1053017466);
             }
             else
             {
                 // This is the expanded layout: the detail panel row collapses to 0 and the grid
                 // row takes 280. The total stays at 280 in both layouts.
-                height = new System.Windows.GridLength(0.0);
-                height2 = new System.Windows.GridLength(280.0);
+                detailsHeight = new System.Windows.GridLength(0.0);
+                listHeight = new System.Windows.GridLength(280.0);
                 toggleLayoutButton.Content = StringTable.ew(-1053017538);
             }
-            listRow.Height = height;
-            detailsRow.Height = height2;
+            detailsRow.Height = detailsHeight;
+            listRow.Height = listHeight;
         }
 
         private void ShowMessage(string message)
@@ -486,8 +449,7 @@ namespace App
                 List<string> list = new List<string>();
                 for (int i = 0; i < queryItems.Count; i++)
                 {
-                    bool flag = queryItems[i].Title == title;
-                    if (flag)
+                    if (queryItems[i].Title == title)
                     {
                         // Volumes are listed only for rows whose title matches exactly, including
                         // case.
@@ -505,8 +467,7 @@ namespace App
         {
             try
             {
-                bool flag = !viewMode.Equals(StringTable.ew(-1053022640)) || viewMode.Equals(StringTable.ew(-1053021791));
-                if (flag)
+                if (!viewMode.Equals(StringTable.ew(-1053022640)) || viewMode.Equals(StringTable.ew(-1053021791)))
                 {
                     // The issue list comes from the collection, not from queryItems, and uses the
                     // stored selectedTitle and selectedVolume rather than the parameters.
@@ -520,22 +481,19 @@ namespace App
 
         private int FindRowIndex(string title, string volume, string issue)
         {
-            int result;
             try
             {
-                int num;
+                int volumeNumber;
                 // Text that is not a number becomes -1 for volume or issue. It then matches only
                 // rows whose value is really -1.
-                bool flag = !int.TryParse(volume, out num);
-                if (flag)
+                if (!int.TryParse(volume, out volumeNumber))
                 {
-                    num = -1;
+                    volumeNumber = -1;
                 }
-                int num2;
-                bool flag2 = !int.TryParse(issue, out num2);
-                if (flag2)
+                int issueNumber;
+                if (!int.TryParse(issue, out issueNumber))
                 {
-                    num2 = -1;
+                    issueNumber = -1;
                 }
                 // Matching gets looser in three passes: title, volume and issue first, then title
                 // and volume, then title alone. The first hit in list order wins.
@@ -543,24 +501,21 @@ namespace App
                 for (int i = 0; i < queryItems.Count; i++)
                 {
                     // Both titles are upper-cased before comparing, so the match ignores case.
-                    bool flag3 = queryItems[i].Title.ToUpper().Equals(title) && queryItems[i].Volume == num && queryItems[i].Issue == num2;
-                    if (flag3)
+                    if (queryItems[i].Title.ToUpper().Equals(title) && queryItems[i].Volume == volumeNumber && queryItems[i].Issue == issueNumber)
                     {
                         return i;
                     }
                 }
                 for (int i = 0; i < queryItems.Count; i++)
                 {
-                    bool flag4 = queryItems[i].Title.ToUpper().Equals(title) && queryItems[i].Volume == num;
-                    if (flag4)
+                    if (queryItems[i].Title.ToUpper().Equals(title) && queryItems[i].Volume == volumeNumber)
                     {
                         return i;
                     }
                 }
                 for (int i = 0; i < queryItems.Count; i++)
                 {
-                    bool flag5 = queryItems[i].Title.ToUpper().Equals(title);
-                    if (flag5)
+                    if (queryItems[i].Title.ToUpper().Equals(title))
                     {
                         return i;
                     }
@@ -568,20 +523,17 @@ namespace App
             }
             catch
             {
-                result = 0;
-                return result;
+                return 0;
             }
             // When nothing matches, or anything throws, row 0 is returned.
-            result = 0;
-            return result;
+            return 0;
         }
 
         private void TitleBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             // The guard skips events raised while ResetButton_Click clears the boxes. It also
             // skips events where the selection became null.
-            bool flag = !isResetting && titleBox.SelectedValue != null;
-            if (flag)
+            if (!isResetting && titleBox.SelectedValue != null)
             {
                 selectedTitle = titleBox.SelectedValue.ToString();
                 FillVolumes(selectedTitle);
@@ -590,8 +542,7 @@ namespace App
 
         private void VolumeBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            bool flag = !isResetting && volumeBox.SelectedValue != null;
-            if (flag)
+            if (!isResetting && volumeBox.SelectedValue != null)
             {
                 selectedVolume = volumeBox.SelectedValue.ToString();
                 FillIssues(selectedTitle, selectedVolume);
@@ -607,8 +558,7 @@ namespace App
 
         private void IssueBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            bool flag = !isResetting && issueBox.SelectedValue != null;
-            if (flag)
+            if (!isResetting && issueBox.SelectedValue != null)
             {
                 selectedIssue = issueBox.SelectedValue.ToString();
             }
@@ -648,8 +598,7 @@ namespace App
             // Duplicates are removed before sorting. The sort uses the current culture's string
             // order.
             values = values.Distinct<string>().ToList<string>();
-            bool flag = sort;
-            if (flag)
+            if (sort)
             {
                 values.Sort();
             }
