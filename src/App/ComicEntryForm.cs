@@ -18,8 +18,6 @@ namespace App
     public sealed partial class ComicEntryForm : UserControl, IBrowseView
     {
 
-        #region :v3
-
         public void SetDataContext(object o)
         {
 
@@ -35,24 +33,22 @@ namespace App
             return this.collection;
         }
 
-        #endregion
-
         private Button noButton = new Button();
         private CBCollection collection = new CBCollection();
         private string mode = string.Empty;
         private NavigationHistory tabs = new NavigationHistory();
         private string visualmode = StringTable.ew(-1053020739);
 
-        private string scanpath = string.Empty;
-        private string defaultIssue = string.Empty;
+        private string scan = string.Empty;
+        private string coverfilename = string.Empty;
 
         private int comicid = -1;
         private int titleid = -1;
         private int issueid = -1;
         private int publisherid = -1;
 
-        private List<int> multiissue = new List<int>();
-        private List<int> multiissue1 = new List<int>();
+        private List<int> rangestarts = new List<int>();
+        private List<int> rangeends = new List<int>();
 
         /// <summary>
         /// Fills only the month and year lists; there are no other lists, panel history or mode.
@@ -220,7 +216,7 @@ namespace App
 
         }
         /// <summary>
-        /// Lists years from the current one down to 1801, newest first. cbx_month depends on these
+        /// Lists years from the current one down to 1801, newest first. cbx_year depends on these
         /// being plain year strings.
         /// </summary>
         private void createyears()
@@ -309,7 +305,7 @@ namespace App
         /// </summary>
         private void showadd(string vis)
         {
-            rest();
+            hideallpanels();
 
             if (vis.Equals(StringTable.ew(-1053020830)))
             {
@@ -368,7 +364,7 @@ namespace App
 
         }
 
-        private void rest()
+        private void hideallpanels()
         {
             GridRoot.Visibility = Visibility.Hidden;
             GridTitleDetail.Visibility = Visibility.Hidden;
@@ -590,7 +586,7 @@ namespace App
         /// Used in edit visual mode. Each step runs even if an earlier one failed, so one save can
         /// write a publisher and then fail on its title.
         /// </summary>
-        private void intaddissues(ref bool isrequired, ref string message)
+        private void editrecords(ref bool isrequired, ref string message)
         {
             if (mode.Equals(StringTable.ew(-1053021175)))
             {
@@ -661,7 +657,7 @@ namespace App
         /// order publisher, title, issue and copy, because each later record is found through the
         /// names and numbers the earlier one saves.
         /// </summary>
-        private void intaddtitles(ref bool isrequired, ref string message)
+        private void addrecords(ref bool isrequired, ref string message)
         {
             if (mode.Equals(StringTable.ew(-1053021175)) || mode.Equals(StringTable.ew(-1053020745)))
             {
@@ -740,11 +736,11 @@ namespace App
 
             if (visualmode.Equals(StringTable.ew(-1053020739)))
             {
-                 intaddtitles(ref isreq, ref message);
+                 addrecords(ref isreq, ref message);
             }
             else if (visualmode.Equals(StringTable.ew(-1053020791)))
             {
-                 intaddissues(ref isreq, ref message);
+                 editrecords(ref isreq, ref message);
             }
             else if (visualmode.Equals(StringTable.ew(-1053020777)))
             {
@@ -857,8 +853,8 @@ namespace App
                 }
                 else
                 {
-                    int table = collection.findtitleid(str_title, num_startingvolume);
-                    return collection.edittitle(table, str_title, num_startingvolume, str_publishingcompany, num_yearbegins.ToString(), num_yearends.ToString(), num_firstissue, num_lastissue, str_character, str_genre);
+                    int existingtitleid = collection.findtitleid(str_title, num_startingvolume);
+                    return collection.edittitle(existingtitleid, str_title, num_startingvolume, str_publishingcompany, num_yearbegins.ToString(), num_yearends.ToString(), num_firstissue, num_lastissue, str_character, str_genre);
 
                 }
             }
@@ -948,12 +944,12 @@ namespace App
             double issuef = stod(TextFair.Text);
             double issuec = stod(TextCoverless.Text);
 
-            return collection.editissues(issueid, issuetitle, issuevolume, startissue, issuestorytitle, issuedate, issueprice, scanpath, issuewriter, issueartist, issuecolourist, issueeditor, issueletterer, issuedesc, issuevillain, issuemint, issuenear, issuedfine, issuefine, issuevg, issueg, issuep, issuef, issuec);
+            return collection.editissues(issueid, issuetitle, issuevolume, startissue, issuestorytitle, issuedate, issueprice, scan, issuewriter, issueartist, issuecolourist, issueeditor, issueletterer, issuedesc, issuevillain, issuemint, issuenear, issuedfine, issuefine, issuevg, issueg, issuep, issuef, issuec);
         }
 
         /// <summary>
         /// Adds the issue or, when the title, volume and number are already stored, edits it in
-        /// place. The scan is the base64 image held in scanpath, and is empty when no cover was
+        /// place. The scan is the base64 image held in the scan field, and is empty when no cover was
         /// chosen or loaded.
         /// </summary>
         private bool addissue()
@@ -997,12 +993,12 @@ namespace App
             {
                 if (collection.findissueid(issuetitle, issuevolume, startissue) == -1)
                 {
-                    return collection.addissues(issuetitle, issuevolume, startissue, issuestorytitle, issuedate, issueprice, scanpath, issuewriter, issueartist, issuecolourist, issueeditor, issueletterer, issuedesc, issuevillain, issuemint, issuenear, issuedfine, issuefine, issuevg, issueg, issuep, issuef, issuec);
+                    return collection.addissues(issuetitle, issuevolume, startissue, issuestorytitle, issuedate, issueprice, scan, issuewriter, issueartist, issuecolourist, issueeditor, issueletterer, issuedesc, issuevillain, issuemint, issuenear, issuedfine, issuefine, issuevg, issueg, issuep, issuef, issuec);
                 }
                 else
                 {
-                    int isustable = collection.findissueid(issuetitle, issuevolume, startissue);
-                    return collection.editissues(isustable, issuetitle, issuevolume, startissue, issuestorytitle, issuedate, issueprice, scanpath, issuewriter, issueartist, issuecolourist, issueeditor, issueletterer, issuedesc, issuevillain, issuemint, issuenear, issuedfine, issuefine, issuevg, issueg, issuep, issuef, issuec);
+                    int existingissueid = collection.findissueid(issuetitle, issuevolume, startissue);
+                    return collection.editissues(existingissueid, issuetitle, issuevolume, startissue, issuestorytitle, issuedate, issueprice, scan, issuewriter, issueartist, issuecolourist, issueeditor, issueletterer, issuedesc, issuevillain, issuemint, issuenear, issuedfine, issuefine, issuevg, issueg, issuep, issuef, issuec);
 
                 }
             }
@@ -1042,14 +1038,14 @@ namespace App
 
             try
             {
-                int pubtable = collection.findpubid(str_publisher);
-                if (pubtable == -1)
+                int existingpublisherid = collection.findpubid(str_publisher);
+                if (existingpublisherid == -1)
                 {
                     return collection.addpublisher(str_publisher, str_website, str_email, str_firstissue, str_lastissue, str_begin, str_end);
                 }
                 else
                 {
-                    return collection.editpublisher(pubtable, str_publisher, str_website, str_email, str_firstissue, str_lastissue, str_begin, str_end);
+                    return collection.editpublisher(existingpublisherid, str_publisher, str_website, str_email, str_firstissue, str_lastissue, str_begin, str_end);
                 }
 
             }
@@ -1210,7 +1206,7 @@ namespace App
 
                 if (visualmode != StringTable.ew(-1053020791) && !openedondetailpanel() || tempissueid != -1)
                 {
-                    settitlevalues(tempissue);
+                    setissuevalues(tempissue);
 
                 }
 
@@ -1248,7 +1244,7 @@ namespace App
 
                 if (visualmode != StringTable.ew(-1053020791) && !openedondetailpanel() || tempcomicid != -1)
                 {
-                    settitlevalues(tempcomic);
+                    setcomicvalues(tempcomic);
                 }
 
             }
@@ -1292,7 +1288,7 @@ namespace App
 
             if (visualmode != StringTable.ew(-1053020791) && !openedondetailpanel() || temppublisherid != -1)
             {
-                settitlevalues(temppublisher);
+                setpublishervalues(temppublisher);
             }
 
 
@@ -1322,7 +1318,7 @@ namespace App
             ComboGenre.Text = collection.findgenre(_title.getgenreid()).getname();
         }
 
-        private void settitlevalues(IssuesType _issues)
+        private void setissuevalues(IssuesType _issues)
         {
 
             TitlesType temptitle = collection.findtitle(_issues.gettitleid());
@@ -1357,14 +1353,14 @@ namespace App
             
             // The stored scan is a base64 image. The cover is updated only when there is one, so a
             // record with no scan keeps the image already shown.
-            scanpath = _issues.getscan();
-            if (scanpath != string.Empty)
+            scan = _issues.getscan();
+            if (scan != string.Empty)
             {
-                ImageCover.Source = ImageCodec.BitmapToWpfImage(ImageCodec.Base64ToImage(scanpath)).Source;
+                ImageCover.Source = ImageCodec.BitmapToWpfImage(ImageCodec.Base64ToImage(scan)).Source;
             }
         }
 
-        private void settitlevalues(PublisherType _publisher)
+        private void setpublishervalues(PublisherType _publisher)
         {
             if (!mode.Equals(StringTable.ew(-1053021175)))
             {
@@ -1383,7 +1379,7 @@ namespace App
         }
 
 
-        private void settitlevalues(ComicsType _comics)
+        private void setcomicvalues(ComicsType _comics)
         {
 
             TextPaidPrice.Text = _comics.getpaid().ToString();
@@ -1530,19 +1526,18 @@ namespace App
         /// </summary>
         private void changecomiccover(object sender, RoutedEventArgs e)
         {
-            bool isRequired = true;
             OpenFileDialog bookfinder = new OpenFileDialog();
             bookfinder.Filter = StringTable.ew(-1053021347);
             bookfinder.Title = StringTable.ew(-1053021541);
-            if (bookfinder.ShowDialog() == isRequired)
+            if (bookfinder.ShowDialog() == true)
             {
                 
                 ImageSource imgsrc = new BitmapImage(new Uri(bookfinder.FileName));
                 ImageCover.Source = imgsrc;
                 // The shown image is stored as base64 PNG text, and that is what is saved as the
                 // issue's scan.
-                scanpath = ImageCodec.ToBase64Png(ImageCodec.WpfToBitmap(ImageCover));
-                defaultIssue = bookfinder.FileName;
+                scan = ImageCodec.ToBase64Png(ImageCodec.WpfToBitmap(ImageCover));
+                coverfilename = bookfinder.FileName;
                
 
             }
@@ -1568,15 +1563,15 @@ namespace App
         private void addtolistbox(object sender, RoutedEventArgs e)
         {
 
-            int set = stoi(TextRangeStart.Text);
-            int utes = stoi(TextRangeEnd.Text);
-            if (utes > set)
+            int start = stoi(TextRangeStart.Text);
+            int end = stoi(TextRangeEnd.Text);
+            if (end > start)
             {
                 // Start and end go into two parallel lists at the same index as the new list box
                 // row, so that RunRanges and removeissue can address all three with one index.
-                multiissue.Add(set);
-                multiissue1.Add(utes);
-                ListRanges.Items.Add(ComboSeriesTitle.Text + StringTable.ew(-1053021339) + set.ToString() + StringTable.ew(-1053021457) + utes.ToString());
+                rangestarts.Add(start);
+                rangeends.Add(end);
+                ListRanges.Items.Add(ComboSeriesTitle.Text + StringTable.ew(-1053021339) + start.ToString() + StringTable.ew(-1053021457) + end.ToString());
             }
 
 
@@ -1589,14 +1584,14 @@ namespace App
             int selectedissue = ListRanges.SelectedIndex;
             if (selectedissue != -1)
             {
-                multiissue.RemoveAt(selectedissue);
-                multiissue1.RemoveAt(selectedissue);
+                rangestarts.RemoveAt(selectedissue);
+                rangeends.RemoveAt(selectedissue);
                 ListRanges.Items.RemoveAt(selectedissue);
             }
         }
 
         /// <summary>
-        /// Walks the ranges in the order they were added. multiissue, multiissue1 and ListRanges
+        /// Walks the ranges in the order they were added. rangestarts, rangeends and ListRanges
         /// must stay the same length and in the same order, because index i of each describes the
         /// same range.
         /// </summary>
@@ -1604,28 +1599,28 @@ namespace App
         {
             for (int i = 0; i < ListRanges.Items.Count; i++)
             {
-                RunRange(multiissue[i], multiissue1[i], ref isRequired, ref message);
+                RunRange(rangestarts[i], rangeends[i], ref isRequired, ref message);
             }
         }
 
         /// <summary>
-        /// Saves every issue number from one to two inclusive; a range of 3 to 5 saves issues 3, 4
+        /// Saves every issue number from first to last inclusive; a range of 3 to 5 saves issues 3, 4
         /// and 5. Each pass writes the number into TextIssueNumber and runs the same add path as a
         /// single entry, so the other fields are shared by every issue in the range. Failures from
         /// each pass are added to the same message, so one bad issue does not stop the rest of the
         /// range.
         /// </summary>
-        public void RunRange(int one, int two, ref bool isRequired, ref string message)
+        public void RunRange(int first, int last, ref bool isRequired, ref string message)
         {
 
-            for (int i = one; i <= two; i++)
+            for (int i = first; i <= last; i++)
             {
                 // Setting this text raises titlevolumechanged, which skips the title, issue and
                 // comic lookups in range mode, so the fields entered for the first issue are not
                 // overwritten by stored values part way through the range.
                 TextIssueNumber.Text = i.ToString();
 
-                intaddtitles(ref isRequired, ref message);
+                addrecords(ref isRequired, ref message);
 
                
 
@@ -1664,7 +1659,7 @@ namespace App
 
                 covs = cov.Split(' ');
             ComboCoverMonth.Text = covs[0];
-            ComboCoverYear.Text = cbx_month(covs[1]);
+            ComboCoverYear.Text = cbx_year(covs[1]);
 
             }else{
              // Otherwise a numeric form such as "3/85" is expected. With fewer than two parts the
@@ -1674,8 +1669,8 @@ namespace App
              {
                  return;
              }
-            ComboCoverMonth.Text = cbx_period(covs[0]);
-            ComboCoverYear.Text = cbx_month(covs[1]);
+            ComboCoverMonth.Text = cbx_month(covs[0]);
+            ComboCoverYear.Text = cbx_year(covs[1]);
             }
         }
 
@@ -1687,7 +1682,7 @@ namespace App
         /// listed, and "85" becomes "1985" because 2085 is never in the list. Text that is not a
         /// number, or matches none of these, comes back unchanged.
         /// </summary>
-        private string cbx_month(string txt)
+        private string cbx_year(string txt)
         {
             try
             {
@@ -1722,7 +1717,7 @@ namespace App
         /// A numeric month becomes its month name; with this format info, "3" gives "March". Text
         /// that is not a number, or is not a month from 1 to 12, is returned as it was typed.
         /// </summary>
-        private string cbx_period(string txt)
+        private string cbx_month(string txt)
         {
             // A new DateTimeFormatInfo uses invariant month names, so the result does not depend
             // on the user's culture.
