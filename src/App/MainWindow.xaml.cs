@@ -49,9 +49,9 @@ namespace App {
         public void SetContentWithArgument(System.Windows.Controls.UserControl userControl, object parameters) {
             try {
                 Content = userControl;
-                IContextAware icbBookshelfControl = userControl as IContextAware;
-                if (icbBookshelfControl != null) {
-                    icbBookshelfControl.SetContext(parameters);
+                IContextAware contextAware = userControl as IContextAware;
+                if (contextAware != null) {
+                    contextAware.SetContext(parameters);
                 } else {
                     // A control that cannot take a context is reported through the catch below
                     // rather than left shown without one.
@@ -74,14 +74,14 @@ namespace App {
 
                     var cbc = Navigation.CurrentPage.GetCollection();
                     cbc.setchanged(false);
-                    CollectionPanel CBFileListControl = new CollectionPanel(cbc);
-                    CBFileListControl.OpenFileDialogButton.Visibility = Visibility.Hidden;
-                    CBFileListControl.FileGrid.Visibility = Visibility.Visible;
+                    CollectionPanel collectionPanel = new CollectionPanel(cbc);
+                    collectionPanel.OpenFileDialogButton.Visibility = Visibility.Hidden;
+                    collectionPanel.FileGrid.Visibility = Visibility.Visible;
                     if (cbc.getfilename() != string.Empty) {
-                        CBFileListControl.SaveButton.Visibility = Visibility.Visible;
+                        collectionPanel.SaveButton.Visibility = Visibility.Visible;
                     }
 
-                    Navigation.Navigate(CBFileListControl);
+                    Navigation.Navigate(collectionPanel);
                 }
             } catch {
             }
@@ -93,11 +93,11 @@ namespace App {
             // Element 0 of the command-line arguments is the program itself, so the file name is
             // element 1.
             if (args.Length > 1) {
-                var FileName = args[1];
+                var fileName = args[1];
                 // Only an existing file with the expected extension is accepted; anything else
                 // yields an empty name and an empty collection.
-                if (File.Exists(FileName) && Path.GetExtension(FileName) == StringTable.Get(-1053022219)) {
-                    return FileName;
+                if (File.Exists(fileName) && Path.GetExtension(fileName) == StringTable.Get(-1053022219)) {
+                    return fileName;
                 }
             }
             return string.Empty;
