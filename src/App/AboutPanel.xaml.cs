@@ -92,8 +92,8 @@ namespace App
             {
                 resourcepath = resourcepath.Substring(1);
             }
-            Uri uriprojectHour = new Uri("pack://application:,,,/" + associatedAssembly.GetName().Name + ";component/" + resourcepath, UriKind.Absolute);
-            return CreateProjectFromURI(uriprojectHour);
+            Uri projectUri = new Uri("pack://application:,,,/" + associatedAssembly.GetName().Name + ";component/" + resourcepath, UriKind.Absolute);
+            return CreateProjectFromURI(projectUri);
         }
 
         private helpwriterlibrary.HWProject CreateProjectFromURI(Uri modelURI)
