@@ -18,37 +18,37 @@ public static class ImageCodec
 {
     public static string FileToDataUri(string file)
     {
-        string ss = string.Empty;
+        string dataUri = string.Empty;
         using (Image img = Image.FromFile(file))
         {
             // The suffix checks are case-sensitive, and any unmatched suffix falls through to
             // JPEG.
             if (file.EndsWith(StringTable.ew(-1053018344)))
             {
-                ss = StringTable.ew(-1053018349) + EncodeImage(img, ImageFormat.Png);
+                dataUri = StringTable.ew(-1053018349) + EncodeImage(img, ImageFormat.Png);
             }
             else if (file.EndsWith(StringTable.ew(-1053018256)))
             {
-                ss = StringTable.ew(-1053018261) + EncodeImage(img, ImageFormat.Gif);
+                dataUri = StringTable.ew(-1053018261) + EncodeImage(img, ImageFormat.Gif);
             }
             else if (file.EndsWith(StringTable.ew(-1053018296)))
             {
-                ss = StringTable.ew(-1053018301) + EncodeImage(img, ImageFormat.Bmp);
+                dataUri = StringTable.ew(-1053018301) + EncodeImage(img, ImageFormat.Bmp);
             }
             else
             {
-                ss = StringTable.ew(-1053018464) + EncodeImage(img, ImageFormat.Jpeg);
+                dataUri = StringTable.ew(-1053018464) + EncodeImage(img, ImageFormat.Jpeg);
             }
         }
 
-        return ss;
+        return dataUri;
     }
 
-    public static string EncodeImage(Image file, ImageFormat format)
+    public static string EncodeImage(Image image, ImageFormat format)
     {
         using (MemoryStream ms = new MemoryStream())
         {
-            file.Save(ms, format);
+            image.Save(ms, format);
             return Convert.ToBase64String(ms.ToArray());
         }
     }
@@ -74,12 +74,10 @@ public static class ImageCodec
 
     public static Image Base64ToImage(string base64ImageString)
     {
-        Image imageOut;
         // FromBase64String throws FormatException on text that is not valid base64. The stream is
         // left open: a GDI+ image read from a stream needs that stream for its whole lifetime.
         MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(base64ImageString));
-        imageOut = Image.FromStream(memoryStream);
-        return imageOut;
+        return Image.FromStream(memoryStream);
     }
 
     public static Image WpfToBitmap(System.Windows.Controls.Image img)
