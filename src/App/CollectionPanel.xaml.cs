@@ -533,13 +533,12 @@ namespace App
                 // target file even while the stream is being written.
                 _collection.setfilename(dialog.FileName);
                 _collection.setchanged(false);
-                CBCollection collection = _collection;
                 // FileMode.Create truncates an existing file. The using blocks dispose the Deflate
                 // stream before the file stream, so the compressed tail is flushed.
                 using (Stream stream = File.Open(dialog.FileName, FileMode.Create))
                 using (DeflateStream deflate = new DeflateStream(stream, CompressionMode.Compress))
                 {
-                    Serializer.Serialize<CBCollection>(deflate, collection);
+                    Serializer.Serialize<CBCollection>(deflate, _collection);
                 }
             }
         }
@@ -548,12 +547,11 @@ namespace App
         {
             _collection.setfilename(fileName);
             _collection.setchanged(false);
-            CBCollection collection = _collection;
             // Same format as LoadCollection. Create overwrites the file in place.
             using (Stream stream = File.Open(fileName, FileMode.Create))
             using (DeflateStream deflate = new DeflateStream(stream, CompressionMode.Compress))
             {
-                Serializer.Serialize<CBCollection>(deflate, collection);
+                Serializer.Serialize<CBCollection>(deflate, _collection);
             }
         }
 
