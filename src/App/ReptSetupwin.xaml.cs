@@ -151,8 +151,8 @@ namespace App
                 this.LoadFontFamilies(this.FontFamilyCombo);
                 this.LoadFontFamilies(this.StyleFontCombo);
 
-                var temp = new string[] { StringTable.ew(-1053021073), StringTable.ew(-1053022714), StringTable.ew(-1053021061) };
-                this.LoadNamedFields(this.AvailableFieldsList, temp);
+                var fields = new string[] { StringTable.ew(-1053021073), StringTable.ew(-1053022714), StringTable.ew(-1053021061) };
+                this.LoadNamedFields(this.AvailableFieldsList, fields);
 
                 this.SetDefaultColors();
                 this.SetDefaults();
@@ -831,8 +831,8 @@ namespace App
             {
                 if (this.AvailableFieldsList.SelectedIndex > -1)
                 {
-                    string cc = this.AvailableFieldsList.Items[this.AvailableFieldsList.SelectedIndex].ToString();
-                    this.AddField(cc);
+                    string fieldName = this.AvailableFieldsList.Items[this.AvailableFieldsList.SelectedIndex].ToString();
+                    this.AddField(fieldName);
                 }
             }
             else
