@@ -21,8 +21,8 @@ namespace App
         CBLibrary2.CBCollection myCBCollection;
         string curtitle = "";
         string curvol = "";
-        string curissue = "";
-        string cursummary = "";
+        string curfromissue = "";
+        string curtoissue = "";
         /// <summary>
         /// Selects which grid formload shows; "MergeTitles" shows the merge grid, "MergeIssues" the
         /// issue range grid, and any other value navigates straight back to the collection panel.
@@ -104,7 +104,7 @@ namespace App
 
         private void combo_to_selected(object sender, SelectionChangedEventArgs e)
         {
-            curissue = exportFromBox.Text;
+            curfromissue = exportFromBox.Text;
         }
 
         private void on_click_removevolume(object sender, RoutedEventArgs e)
@@ -204,7 +204,7 @@ namespace App
 
         private void text_merge_summary_textchanged(object sender, SelectionChangedEventArgs e)
         {
-            cursummary = exportToBox.Text;
+            curtoissue = exportToBox.Text;
         }
 
         /// <summary>
